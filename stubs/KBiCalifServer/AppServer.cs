@@ -8,7 +8,8 @@ using KBiCalifBD.ServiceReference;
 
 namespace KBiCalifServer
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // Mono sends a FaultException's own message only with IncludeExceptionDetailInFaults.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppServer : IKBiCalifWCF
     {
         bool loggedIn;
