@@ -26,7 +26,7 @@ namespace KBiCalifBD.Tests
         }
 
         [Fact]
-        public void ProgramLogin_ReturnsTheServersResultAndData()
+        public void ProgramLogin_ReturnsTheServersResultDataAndErrorText()
         {
             int result;
             object data;
@@ -34,6 +34,10 @@ namespace KBiCalifBD.Tests
             server.Login("ana", out result, out data, out error);
             Assert.Equal(0, result);
             Assert.Equal(new object[] { "ana", "secreto" }, data);
+            server.Login("", out result, out data, out error);
+            Assert.Equal(1, result);
+            Assert.Null(data);
+            Assert.Equal("No user was given", error);
         }
 
         [Fact]
@@ -171,18 +175,6 @@ namespace KBiCalifBD.Tests
             object owner = "dueño";
             bridge.AS_Execute("prov", "UPDATE t", ref parameters, ref owner);
             Assert.Contains("AS_Execute prov | UPDATE t | p | dueño", server.Printed);
-        }
-
-        [Fact]
-        public void ProgramLogin_ReturnsOneWithTheErrorTextForAnEmptyUser()
-        {
-            int result;
-            object data;
-            string error;
-            server.Login("", out result, out data, out error);
-            Assert.Equal(1, result);
-            Assert.Null(data);
-            Assert.Equal("No user was given", error);
         }
     }
 }
