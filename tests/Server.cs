@@ -17,9 +17,8 @@ namespace KBiCalifBD.Tests
     {
         static readonly StringWriter printed = new StringWriter();
         public readonly string HostPort;
-        /// <summary>One logged-in KBiCalif that the tests of a class share.</summary>
-        public readonly KBiCalif Bridge;
         ServiceHost host;
+        KBiCalif bridge;
 
         public Server()
         {
@@ -29,10 +28,12 @@ namespace KBiCalifBD.Tests
             HostPort = "localhost:" + ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             Start();
-            Bridge = Login();
         }
 
         public string Printed { get { return printed.ToString(); } }
+
+        /// <summary>One logged-in KBiCalif that the tests of a class share, made when first asked for.</summary>
+        public KBiCalif Bridge { get { return bridge ?? (bridge = Login()); } }
 
         public void Start()
         {
