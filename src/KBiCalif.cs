@@ -35,8 +35,8 @@ namespace KBiCalifBD
 
         /// <summary>
         /// Rebuilds the channel from the last Set_Appserver values and replays the last
-        /// ProgramLogin input. It throws only when the login returns 1. A ProgramLogin that fails
-        /// on communication or timeout returns 0, so reconnection goes on silently.
+        /// ProgramLogin input. It throws when the login returns 1 or fails on communication or
+        /// timeout, so the retried call never goes on without a session.
         /// </summary>
         private void InicializaServer()
         {
@@ -44,7 +44,9 @@ namespace KBiCalifBD
             // Relies on g_data_in from an earlier ProgramLogin call. Because the contract has
             // SessionMode.Required, a new channel starts a new session, so the login must be
             // repeated before the retried call.
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            // A login that fails on communication or timeout returns 0 with data 0, so its data
+            // tells it apart from a good login.
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
                 throw new COMException(g_Txterror);
         }
 
