@@ -54,8 +54,8 @@ namespace KBiCalifBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces com without closing the previous channel. Only the new channel is released
-            // by Dispose.
+            // The previous channel is released before com is replaced, so none is left open.
+            Dispose();
             com = new ServiceWrapper<IKBiCalifWCF>(valueA, valueB).Channel;
         }
 
