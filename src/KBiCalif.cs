@@ -545,7 +545,7 @@ namespace KBiCalifBD
 
         /// <summary>
         /// A faulted channel must be aborted, because Close on a faulted channel throws. Otherwise
-        /// the channel is closed normally.
+        /// the channel is closed normally, and aborted when Close fails.
         /// </summary>
         public void Dispose()
         {
@@ -559,7 +559,18 @@ namespace KBiCalifBD
                     channel.Abort();
                     return;
                 }
-                channel.Close();
+                try
+                {
+                    channel.Close();
+                }
+                catch (CommunicationException)
+                {
+                    channel.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    channel.Abort();
+                }
             }
 
         }
