@@ -1,5 +1,4 @@
 using System;
-using System.ServiceModel;
 using System.Runtime.InteropServices;
 namespace KBiCalifBD
 {

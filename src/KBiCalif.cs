@@ -1,7 +1,6 @@
 using System;
 using System.ServiceModel;
 using System.Runtime.InteropServices;
-using Microsoft.CSharp;
 using KactusDiscovery;
 using KBiCalifBD.ServiceReference;
 
