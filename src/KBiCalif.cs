@@ -7,9 +7,9 @@ using KBiCalifBD.ServiceReference;
 namespace KBiCalifBD
 {
     /// <summary>
-    /// COM-visible bridge that forwards each call to the WCF channel in com and turns service
-    /// errors into COMException. Set_Appserver must be called before any other member, since com
-    /// starts null.
+    /// COM-visible bridge that forwards each call to the WCF channel in appServer and turns
+    /// service errors into COMException. Set_Appserver must be called before any other member,
+    /// since appServer starts null.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
@@ -17,7 +17,7 @@ namespace KBiCalifBD
     [System.Runtime.InteropServices.ProgId("KBiCalifBD.KBiCalif")]
     public class KBiCalif : IKBiCalif, Midas.IAppServer, IDisposable
     {
-        IKBiCalifWCF com = null;
+        IKBiCalifWCF appServer = null;
 
         // Variable para tiempo de inactividad.
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
@@ -53,9 +53,9 @@ namespace KBiCalifBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // The previous channel is released before com is replaced, so none is left open.
+            // The previous channel is released before appServer is replaced, so none is left open.
             Dispose();
-            com = new ServiceWrapper<IKBiCalifWCF>(valueA, valueB).Channel;
+            appServer = new ServiceWrapper<IKBiCalifWCF>(valueA, valueB).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -70,7 +70,7 @@ namespace KBiCalifBD
             {
                 // A null result is returned as DBNull.Value, so the COM caller always gets a
                 // Variant it can test rather than an empty reference.
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
+                object result = appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
                 if (result == null)
                 {
                     return DBNull.Value;
@@ -86,7 +86,7 @@ namespace KBiCalifBD
                 // One retry after reconnecting. If the retry fails, the exception leaves this
                 // method unwrapped, because a catch clause does not guard its own body.
                 InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
+                object result = appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
                 if (result == null)
                 {
                     return DBNull.Value;
@@ -96,7 +96,7 @@ namespace KBiCalifBD
             catch (TimeoutException)
             {
                 InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
+                object result = appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
                 if (result == null)
                 {
                     return DBNull.Value;
@@ -129,7 +129,7 @@ namespace KBiCalifBD
             }
             try
             {
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref  tmp, ref  OwnerData);
+                object result = appServer.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref  tmp, ref  OwnerData);
                 // The caller's Params is always reset to "" after the call. Any values the service
                 // writes back into tmp are not returned to the caller.
                 Params = "";
@@ -142,14 +142,14 @@ namespace KBiCalifBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref  tmp, ref  OwnerData);
+                object result = appServer.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref  tmp, ref  OwnerData);
                 Params = "";
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref  tmp, ref  OwnerData);
+                object result = appServer.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref  tmp, ref  OwnerData);
                 Params = "";
                 return result;
             }
@@ -173,7 +173,7 @@ namespace KBiCalifBD
             }
             try
             {
-                return com.AS_DataRequest(ProviderName, tmp);
+                return appServer.AS_DataRequest(ProviderName, tmp);
             }
             catch (FaultException fe)
             {
@@ -184,7 +184,7 @@ namespace KBiCalifBD
                 // Only communication failures are retried here. A timeout is reported with the
                 // inactivity message instead.
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, tmp);
+                return appServer.AS_DataRequest(ProviderName, tmp);
             }
             catch (TimeoutException te)
             {
@@ -201,7 +201,7 @@ namespace KBiCalifBD
         {
             try
             {
-                return com.AS_GetProviderNames();
+                return appServer.AS_GetProviderNames();
             }
             catch (FaultException fe)
             {
@@ -210,7 +210,7 @@ namespace KBiCalifBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetProviderNames();
+                return appServer.AS_GetProviderNames();
             }
             catch (TimeoutException te)
             {
@@ -229,7 +229,7 @@ namespace KBiCalifBD
         {
             try
             {
-                return com.AS_GetParams(ProviderName, ref  OwnerData);
+                return appServer.AS_GetParams(ProviderName, ref  OwnerData);
             }
             catch (FaultException fe)
             {
@@ -238,7 +238,7 @@ namespace KBiCalifBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref  OwnerData);
+                return appServer.AS_GetParams(ProviderName, ref  OwnerData);
             }
             catch (TimeoutException te)
             {
@@ -254,7 +254,7 @@ namespace KBiCalifBD
         {
             try
             {
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref  OwnerData);
+                return appServer.AS_RowRequest(ProviderName, Row, RequestType, ref  OwnerData);
             }
             catch (FaultException fe)
             {
@@ -263,7 +263,7 @@ namespace KBiCalifBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref  OwnerData);
+                return appServer.AS_RowRequest(ProviderName, Row, RequestType, ref  OwnerData);
             }
             catch (TimeoutException te)
             {
@@ -279,7 +279,7 @@ namespace KBiCalifBD
         {
             try
             {
-                com.AS_Execute(ProviderName, CommandText, ref  Params, ref  OwnerData);
+                appServer.AS_Execute(ProviderName, CommandText, ref  Params, ref  OwnerData);
             }
             catch (FaultException fe)
             {
@@ -308,7 +308,7 @@ namespace KBiCalifBD
                 g_data_in = p_data_in;
                 object[] tmpData = (object[])p_data_in;
                 object[] tmpDataOUT;
-                int entero = com.ProgramLogin(tmpData, out tmpDataOUT, out p_txtError);
+                int entero = appServer.ProgramLogin(tmpData, out tmpDataOUT, out p_txtError);
                 p_data_out = tmpDataOUT;
                 return entero;
             }
@@ -352,7 +352,7 @@ namespace KBiCalifBD
             {
 
                 object[] tmpDataOUT;
-                int entero = com.Generic(tmp, out tmpDataOUT);
+                int entero = appServer.Generic(tmp, out tmpDataOUT);
                 pDataOUT = tmpDataOUT;
                 return entero;
             }
@@ -380,7 +380,7 @@ namespace KBiCalifBD
         {
             try
             {
-                return com.BuscarFechaServidor();
+                return appServer.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -404,7 +404,7 @@ namespace KBiCalifBD
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                appServer.ActualizarSalidas(pStCodProg);
             }
             catch (FaultException fe)
             {
@@ -430,7 +430,7 @@ namespace KBiCalifBD
             {
                 object[] tmp = (object[])pArrPrograma;
                 object[] tmpDataOUT;
-                com.BuscarPathProgramaArreglo(tmp, pStParams, pStTipUsua, pStCodUsua, out tmpDataOUT);
+                appServer.BuscarPathProgramaArreglo(tmp, pStParams, pStTipUsua, pStCodUsua, out tmpDataOUT);
                 pDataOUT = tmpDataOUT;
             }
             catch (FaultException fe)
@@ -456,7 +456,7 @@ namespace KBiCalifBD
             try
             {
                 object[] tmp = (object[])pDataIN;
-                int entero = com.GenerarRMT(tmp);
+                int entero = appServer.GenerarRMT(tmp);
                 return entero;
             }
             catch (FaultException fe)
@@ -482,7 +482,7 @@ namespace KBiCalifBD
             try
             {
                 object[] tmp = (object[])pDataIN;
-                com.AsignaEmpresa(tmp);
+                appServer.AsignaEmpresa(tmp);
             }
             catch (FaultException fe)
             {
@@ -508,7 +508,7 @@ namespace KBiCalifBD
             {
                 object[] tmp = (object[])pDataIN;
                 object[] DataOUT;
-                int entero = com.EjecutarSQL(tmp, out DataOUT, out pStError);
+                int entero = appServer.EjecutarSQL(tmp, out DataOUT, out pStError);
                 pDataOUT = DataOUT;
                 return entero;
             }
@@ -523,7 +523,7 @@ namespace KBiCalifBD
                 InicializaServer();
                 object[] tmp = (object[])pDataIN;
                 object[] DataOUT;
-                int entero = com.EjecutarSQL(tmp, out DataOUT, out pStError);
+                int entero = appServer.EjecutarSQL(tmp, out DataOUT, out pStError);
                 pDataOUT = DataOUT;
                 return entero;
             }
@@ -532,7 +532,7 @@ namespace KBiCalifBD
                 InicializaServer();
                 object[] tmp = (object[])pDataIN;
                 object[] DataOUT;
-                int entero = com.EjecutarSQL(tmp, out DataOUT, out pStError);
+                int entero = appServer.EjecutarSQL(tmp, out DataOUT, out pStError);
                 pDataOUT = DataOUT;
                 return entero;
             }
@@ -548,11 +548,11 @@ namespace KBiCalifBD
         /// </summary>
         public void Dispose()
         {
-            if (com != null)
+            if (appServer != null)
             {
-                // The cast holds because com comes from ServiceWrapper's Channel, which is
+                // The cast holds because appServer comes from ServiceWrapper's Channel, which is
                 // expected to implement IClientChannel.
-                IClientChannel channel = (IClientChannel)com;
+                IClientChannel channel = (IClientChannel)appServer;
                 if (channel.State == CommunicationState.Faulted)
                 {
                     channel.Abort();

@@ -94,7 +94,7 @@ namespace KBiCalifBD.Tests
 
         static IClientChannel Channel(KBiCalif bridge)
         {
-            return (IClientChannel)typeof(KBiCalif).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bridge);
+            return (IClientChannel)typeof(KBiCalif).GetField("appServer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bridge);
         }
     }
 }
