@@ -20,7 +20,7 @@ namespace KBiCalifBD
         IKBiCalifWCF appServer = null;
 
         // Variable para tiempo de inactividad.
-        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
@@ -188,8 +188,8 @@ namespace KBiCalifBD
             }
             catch (TimeoutException te)
             {
-                // The exception type name is joined to Message with no separator.
-                throw new COMException(te.GetType().FullName + Message);
+                // The exception type name is joined to InactivityMessage with no separator.
+                throw new COMException(te.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -214,7 +214,7 @@ namespace KBiCalifBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -242,7 +242,7 @@ namespace KBiCalifBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -267,7 +267,7 @@ namespace KBiCalifBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -291,7 +291,7 @@ namespace KBiCalifBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -364,11 +364,11 @@ namespace KBiCalifBD
             {
                 // Generic does not retry. Both communication and timeout failures report the
                 // inactivity message.
-                throw new COMException(ce.GetType().FullName + Message);
+                throw new COMException(ce.GetType().FullName + InactivityMessage);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -388,11 +388,11 @@ namespace KBiCalifBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -412,11 +412,11 @@ namespace KBiCalifBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -439,11 +439,11 @@ namespace KBiCalifBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -465,11 +465,11 @@ namespace KBiCalifBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -490,11 +490,11 @@ namespace KBiCalifBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
