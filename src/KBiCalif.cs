@@ -456,8 +456,7 @@ namespace KBiCalifBD
             try
             {
                 object[] tmp = (object[])pDataIN;
-                int entero = appServer.GenerarRMT(tmp);
-                return entero;
+                return appServer.GenerarRMT(tmp);
             }
             catch (FaultException fe)
             {
