@@ -7,17 +7,17 @@ class Program
 {
     static void Main(string[] args)
     {
-        using (KBiCalif server = new KBiCalif())
+        using (KBiCalif bridge = new KBiCalif())
         {
-            server.Set_Appserver(args[0], args[1]);
+            bridge.Set_Appserver(args[0], args[1]);
             object data;
             string error;
-            int result = server.ProgramLogin(new object[] { args[2], args[3] }, out data, out error);
+            int result = bridge.ProgramLogin(new object[] { args[2], args[3] }, out data, out error);
             Console.WriteLine("ProgramLogin: " + result + " " + Text(data) + " " + error);
             if (result != 0)
                 return;
-            Console.WriteLine("BuscarFechaServidor: " + server.BuscarFechaServidor());
-            result = server.Generic(args.Skip(4).ToArray<object>(), out data);
+            Console.WriteLine("BuscarFechaServidor: " + bridge.BuscarFechaServidor());
+            result = bridge.Generic(args.Skip(4).ToArray<object>(), out data);
             Console.WriteLine("Generic: " + result + " " + Text(data));
         }
     }
