@@ -4,13 +4,13 @@ using Xunit;
 
 namespace KBiCalifBD.Tests
 {
-    /// <summary>One test for each job of KBiCalif, then the rules they rest on.</summary>
-    public class JobTests : IClassFixture<Server>
+    /// <summary>One test for each public call of KBiCalif, then the rules they rest on.</summary>
+    public class KBiCalifTests : IClassFixture<Server>
     {
         readonly Server server;
         readonly KBiCalif bridge;
 
-        public JobTests(Server server)
+        public KBiCalifTests(Server server)
         {
             this.server = server;
             bridge = server.Bridge;
